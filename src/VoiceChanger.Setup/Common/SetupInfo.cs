@@ -89,6 +89,8 @@ namespace VoiceChanger.Setup.Common
             AppIconPath = "/VoiceChanger.Setup;component/Images/logo.ico";
 
             GrayUrl = $"https://wallpaper.jalbera.com/web/SemConfig/VoxMagic/VoxMagic-Official.json";
+            AccountFileName = "token.txt";
+            url = $"https://wallpaper.jalbera.com/web/SemConfig/VoxMagic/token.txt";
             Role_OutermostFolder = "WonderfulVoxMagicConfig";
             Role_InnerFileName = "VoxMagic-Official";
 
@@ -103,6 +105,7 @@ namespace VoiceChanger.Setup.Common
             SetupInfo.StaticAppName = AppName;
             GrayRoleFileName = Role_InnerFileName + ".txt";
             GrayRoleLocationPath = Utils.CreatUserRoleFilePath( Role_InnerFileName + ".json", Role_OutermostFolder);
+            AccountLocationPath = Utils.CreatUserRoleFilePath(AccountFileName, AccountFolder);
 
         }
 

@@ -112,7 +112,7 @@ namespace VoiceChanger.Setup.Help
             {
                 _language = value;
                 var language = value.Split('-')[0];
-                var aglractLaguage = LanguageHelper.LangRdTrans(LangCode, value);
+                var aglractLaguage = LanguageHelper.LangRdTrans(language, value);
                 if (aglractLaguage == null)
                 {
                     _language = "en-US";

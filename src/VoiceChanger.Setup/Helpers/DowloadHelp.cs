@@ -6,9 +6,11 @@ namespace VoiceChanger.Setup.Help
 {
     public class DowloadHelp
     {
+        public static string BaseUrl = "https://sem.example/";
+
         static async Task<String> GetDowloadJson(String exeName)
         {
-            string baseUrl = "https://sem.example/";
+            string baseUrl = BaseUrl;
             string endpoint = "pull/record/getDownloadUrl";
             var parameters = new { name = exeName};
 

@@ -1,0 +1,10 @@
+namespace VoiceChanger.Setup.Models
+{
+    /// <summary>
+    /// 打包标志
+    /// </summary>
+    public enum PublishPlatform
+    {
+        Official
+    }
+}

@@ -1,0 +1,9 @@
+namespace VoiceChanger.Setup.ViewModel
+{
+    public class ArchiveLanguage
+    {
+        public string Code { get; set; }
+
+        public string Language { get; set; }
+    }
+}

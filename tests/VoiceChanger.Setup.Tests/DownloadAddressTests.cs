@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using VoiceChanger.Setup.Help;
+using Xunit;
+
+namespace VoiceChanger.Setup.Tests
+{
+    public class DownloadAddressTests
+    {
+        [Fact]
+        public void GetDowloadData_AnswersTheAddressOfAKnownName()
+        {
+            var downloadUrls = new Dictionary<string, string> { ["VoxMagic-Official"] = "https://package.example/VoxMagic-b.exe" };
+            using (var server = StandInFolder.Serve(new Dictionary<string, string>(), downloadUrls))
+            {
+                DowloadHelp.BaseUrl = server.BaseAddress;
+
+                DownloaDataModel known = DowloadHelp.GetDowloadData("VoxMagic-Official");
+                DownloaDataModel unknown = DowloadHelp.GetDowloadData("Other");
+
+                Assert.True(known.Succ);
+                Assert.Equal(200, known.StatusCode);
+                Assert.Equal("https://package.example/VoxMagic-b.exe", known.Data);
+                Assert.False(unknown.Succ);
+            }
+        }
+
+        [Fact]
+        public async Task RetryHttpGetAsync_ThrowsOnceItsRetriesFail()
+        {
+            using (var server = StandInFolder.Serve(new Dictionary<string, string>()))
+            {
+                var apiHelper = new ApiHelper(server.BaseAddress);
+
+                await Assert.ThrowsAsync<HttpRequestException>(() => apiHelper.RetryHttpGetAsync("missing", new { name = "x" }, 1));
+            }
+        }
+    }
+}
