@@ -30,7 +30,7 @@ namespace VoiceChanger.Setup.Tests
             XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
             var regions = SettingService.Instance.LanguageList.Select(item => item.RegionCode).OrderBy(code => code).ToList();
             var expectedRegions = SetupInfo.Current.GetLaunageChangeLocationData().Select(item => item.Language).OrderBy(code => code).ToList();
-            var sources = XDocument.Load(Path.Combine(project, "src/app/App.xaml")).Descendants()
+            var sources = XDocument.Load(Path.Combine(project, "App.xaml")).Descendants()
                 .Select(element => (string)element.Attribute("Source")).Where(source => source != null).ToList();
             var englishKeys = XDocument.Load(Path.Combine(project, "Lang/en-US.xaml")).Root.Elements()
                 .Select(element => (string)element.Attribute(x + "Key")).ToList();
