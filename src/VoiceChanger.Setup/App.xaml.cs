@@ -9,7 +9,7 @@ namespace VoiceChanger.Setup
 		public App()
 		{
 			this.InitializeComponent();
-			SetupInfo.Current.LoadChangeLanuage();
+			SetupInfo.Current.LoadChangeLanguage();
 			SettingService.Instance.LangCode = SetupInfo.Current.LangCode;
 			SettingService.Instance.Language = SetupInfo.Current.UICulture_Name;
 		}

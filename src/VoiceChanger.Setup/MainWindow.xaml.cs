@@ -48,7 +48,7 @@ namespace VoiceChanger.Setup
             try
             {
                 string url = SetupInfo.Current.DownLoadURL;
-                savePath = Utils.CreatUserRoleFilePath(Path.GetFileName(new Uri(url).LocalPath), SetupInfo.Current.InstallerDir);
+                savePath = Utils.CreateUserRoleFilePath(Path.GetFileName(new Uri(url).LocalPath), SetupInfo.Current.InstallerDir);
                 long fileSize = await Task.Run(() => DownloadPackage(url, savePath));
                 downloaded = true;
                 SendNetPowerTools.TrackInstallerDownloadSuccess();
@@ -77,14 +77,14 @@ namespace VoiceChanger.Setup
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
-            using (Stream responseStreams = response.GetResponseStream())
+            using (Stream responseStream = response.GetResponseStream())
             using (Stream fileStream = new FileStream(savePath, FileMode.Create))
             {
                 long totalBytes = response.ContentLength;
                 long totalCount = 0;
                 double shownProgress = 0;
                 byte[] bytes = new byte[2048];
-                int currCount = responseStreams.Read(bytes, 0, bytes.Length);
+                int currCount = responseStream.Read(bytes, 0, bytes.Length);
                 while (currCount > 0)
                 {
                     totalCount = currCount + totalCount;
@@ -96,7 +96,7 @@ namespace VoiceChanger.Setup
                         shownProgress = progress;
                         Dispatcher.BeginInvoke(new Action(() => DownloadProgress.Value = progress));
                     }
-                    currCount = responseStreams.Read(bytes, 0, bytes.Length);
+                    currCount = responseStream.Read(bytes, 0, bytes.Length);
                 }
                 return totalCount;
             }

@@ -33,7 +33,7 @@ namespace VoiceChanger.Setup.Tests
             {
                 SetupInfo.Current.url = server.BaseAddress + "token.txt";
 
-                Assert.False(AccountConfig.CompletDownConfigFile());
+                Assert.False(AccountConfig.CompleteDownConfigFile());
             }
         }
     }

@@ -14,10 +14,10 @@ namespace VoiceChanger.Setup.Tests
             var downloadUrls = new Dictionary<string, string> { ["VoxMagic-Official"] = "https://package.example/VoxMagic-b.exe" };
             using (var server = StandInFolder.Serve(new Dictionary<string, string>(), downloadUrls))
             {
-                DowloadHelp.BaseUrl = server.BaseAddress;
+                DownloadHelp.BaseUrl = server.BaseAddress;
 
-                DownloaDataModel known = DowloadHelp.GetDowloadData("VoxMagic-Official");
-                DownloaDataModel unknown = DowloadHelp.GetDowloadData("Other");
+                DownloadDataModel known = DownloadHelp.GetDownloadData("VoxMagic-Official");
+                DownloadDataModel unknown = DownloadHelp.GetDownloadData("Other");
 
                 Assert.True(known.Succ);
                 Assert.Equal(200, known.StatusCode);

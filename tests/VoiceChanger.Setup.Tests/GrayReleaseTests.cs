@@ -49,11 +49,11 @@ namespace VoiceChanger.Setup.Tests
             var chosen = new HashSet<string>();
             for (int i = 0; i < 200; i++)
             {
-                chosen.Add(InstallVersion.configeRoluTraffic(roles, true));
+                chosen.Add(InstallVersion.configRoleTraffic(roles, true));
             }
 
             Assert.Equal(new HashSet<string> { "b", "c" }, chosen);
-            Assert.Equal("a", InstallVersion.configeRoluTraffic(new List<Dictionary<string, string>>(), true));
+            Assert.Equal("a", InstallVersion.configRoleTraffic(new List<Dictionary<string, string>>(), true));
         }
     }
 }

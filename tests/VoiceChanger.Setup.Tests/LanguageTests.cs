@@ -29,7 +29,7 @@ namespace VoiceChanger.Setup.Tests
             string project = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../src/VoiceChanger.Setup"));
             XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
             var regions = SettingService.Instance.LanguageList.Select(item => item.RegionCode).OrderBy(code => code).ToList();
-            var expectedRegions = SetupInfo.Current.GetLaunageChangeLocationData().Select(item => item.Language).OrderBy(code => code).ToList();
+            var expectedRegions = SetupInfo.Current.GetLanguageChangeLocationData().Select(item => item.Language).OrderBy(code => code).ToList();
             var sources = XDocument.Load(Path.Combine(project, "App.xaml")).Descendants()
                 .Select(element => (string)element.Attribute("Source")).Where(source => source != null).ToList();
             var englishKeys = XDocument.Load(Path.Combine(project, "Lang/en-US.xaml")).Root.Elements()

@@ -22,7 +22,7 @@ namespace VoiceChanger.Setup.Accounts
         /// <summary>
         /// 灰度配置规则的文件路径
         /// </summary>
-        public static string locationRolePath = Utils.CreatUserRoleFilePath(SaveRoleFileName, SetupInfo.Current.Role_OutermostFolder);
+        public static string locationRolePath = Utils.CreateUserRoleFilePath(SaveRoleFileName, SetupInfo.Current.Role_OutermostFolder);
 
         public delegate void AccountConfigDelegate();
 
@@ -43,20 +43,20 @@ namespace VoiceChanger.Setup.Accounts
                 //响应正文长度
                 long totalBytes = response.ContentLength;//向httpHeader获取
                 //从响应把正文得到
-                Stream responseStreams = response.GetResponseStream();
+                Stream responseStream = response.GetResponseStream();
                 //创建本地文件地址 写入流
-                Stream FileStream = new FileStream(locationPath, FileMode.Create);
+                Stream fileStream = new FileStream(locationPath, FileMode.Create);
                 long totalCount = 0;
                 byte[] bytes = new byte[2048];
-                int currCount = responseStreams.Read(bytes, 0, bytes.Length);
+                int currCount = responseStream.Read(bytes, 0, bytes.Length);
                 while (currCount > 0)
                 {
                     totalCount = currCount + totalCount;
-                    FileStream.Write(bytes, 0, currCount);
-                    currCount = responseStreams.Read(bytes, 0, bytes.Length);
+                    fileStream.Write(bytes, 0, currCount);
+                    currCount = responseStream.Read(bytes, 0, bytes.Length);
                 }
-                FileStream.Close();
-                responseStreams.Close();
+                fileStream.Close();
+                responseStream.Close();
                 //调用accountConfig读取文件的方法
                 downLoadOver();
             }
@@ -166,20 +166,20 @@ namespace VoiceChanger.Setup.Accounts
                     //响应正文长度
                     long totalBytes = response.ContentLength;//向httpHeader获取
                     //从响应把正文得到
-                    Stream responseStreams = response.GetResponseStream();
+                    Stream responseStream = response.GetResponseStream();
                     //创建本地文件地址
-                    Stream FileStream = new FileStream(SetupInfo.Current.GrayRoleLocationPath, FileMode.Create);
+                    Stream fileStream = new FileStream(SetupInfo.Current.GrayRoleLocationPath, FileMode.Create);
                     long totalCount = 0;
                     byte[] bytes = new byte[2048];
-                    int currCount = responseStreams.Read(bytes, 0, bytes.Length);
+                    int currCount = responseStream.Read(bytes, 0, bytes.Length);
                     while (currCount > 0)
                     {
                         totalCount = currCount + totalCount;
-                        FileStream.Write(bytes, 0, currCount);
-                        currCount = responseStreams.Read(bytes, 0, bytes.Length);
+                        fileStream.Write(bytes, 0, currCount);
+                        currCount = responseStream.Read(bytes, 0, bytes.Length);
                     }
-                    FileStream.Close();
-                    responseStreams.Close();
+                    fileStream.Close();
+                    responseStream.Close();
                     //读取文件
                     if (File.Exists(SetupInfo.Current.GrayRoleLocationPath))
                     {
@@ -209,7 +209,7 @@ namespace VoiceChanger.Setup.Accounts
         /// 完整的下载config文件
         /// </summary>
         /// <returns></returns>
-        public static bool CompletDownConfigFile()
+        public static bool CompleteDownConfigFile()
         {
 
             try
@@ -221,20 +221,20 @@ namespace VoiceChanger.Setup.Accounts
                 //响应正文长度
                 long totalBytes = response.ContentLength;//向httpHeader获取
                 //从响应把正文得到
-                Stream responseStreams = response.GetResponseStream();
+                Stream responseStream = response.GetResponseStream();
                 //创建本地文件地址
-                Stream FileStream = new FileStream(SetupInfo.Current.AccountLocationPath, FileMode.Create);
+                Stream fileStream = new FileStream(SetupInfo.Current.AccountLocationPath, FileMode.Create);
                 long totalCount = 0;
                 byte[] bytes = new byte[2048];
-                int currCount = responseStreams.Read(bytes, 0, bytes.Length);
+                int currCount = responseStream.Read(bytes, 0, bytes.Length);
                 while (currCount > 0)
                 {
                     totalCount = currCount + totalCount;
-                    FileStream.Write(bytes, 0, currCount);
-                    currCount = responseStreams.Read(bytes, 0, bytes.Length);
+                    fileStream.Write(bytes, 0, currCount);
+                    currCount = responseStream.Read(bytes, 0, bytes.Length);
                 }
-                FileStream.Close();
-                responseStreams.Close();
+                fileStream.Close();
+                responseStream.Close();
                 //调用accountConfig读取文件的方法
                 if (File.Exists(SetupInfo.Current.AccountLocationPath))
                 {

@@ -59,7 +59,7 @@ namespace VoiceChanger.Setup.Accounts
 
             try
             {
-                string startUrl = "a";
+                string role = "a";
 
                 if (dict.ContainsKey("config"))
                 {
@@ -68,7 +68,7 @@ namespace VoiceChanger.Setup.Accounts
                     {
                         if (File.Exists(AccountConfig.locationRolePath))
                         {
-                            startUrl = System.IO.File.ReadAllText(AccountConfig.locationRolePath, System.Text.Encoding.UTF8);
+                            role = System.IO.File.ReadAllText(AccountConfig.locationRolePath, System.Text.Encoding.UTF8);
                         }
                         else
                         {
@@ -86,18 +86,18 @@ namespace VoiceChanger.Setup.Accounts
 
                             }
 
-                            startUrl = configeRoluTraffic(ab_configList, true);
+                            role = configRoleTraffic(ab_configList, true);
 
                         }
-                        Utils.TxtFileOverwrite(AccountConfig.locationRolePath, startUrl);
+                        Utils.TxtFileOverwrite(AccountConfig.locationRolePath, role);
 
                         Dictionary<string, object> versionDic = config["version"] as Dictionary<string, object>;
 
                         Dictionary<string, string> ndic = versionDic.ToDictionary(kvp => kvp.Key, kvp => kvp.Value.ToString());
                         //设置下载链接
-                        GetDownLoadURL(ndic, startUrl, isGetDownLoad);
+                        GetDownLoadURL(ndic, role, isGetDownLoad);
 
-                        SetupInfo.Current.ConfigRole = startUrl;
+                        SetupInfo.Current.ConfigRole = role;
 
                     }
 
@@ -110,9 +110,9 @@ namespace VoiceChanger.Setup.Accounts
 
 
 
-        public static string configeRoluTraffic(List<Dictionary<string, string>> ab_config, bool isDownLinkRule = false)
+        public static string configRoleTraffic(List<Dictionary<string, string>> ab_config, bool isDownLinkRule = false)
         {
-            string startUrl = "a";
+            string role = "a";
             try
             {
                 if (ab_config != null && ab_config.Count >0)
@@ -120,9 +120,9 @@ namespace VoiceChanger.Setup.Accounts
                     int i = 0;
                     foreach (var item in ab_config)
                     {
-                        float inferiorProduct = StrToFloat(item.First().Value, isDownLinkRule);
+                        float ratio = StrToFloat(item.First().Value, isDownLinkRule);
                         //需要乘以比例 -> A_100% -> 100->4位小数的点
-                        var asd = inferiorProduct * 100;
+                        var asd = ratio * 100;
                         i = i + (int)Math.Round(asd , 0);
                     }
 
@@ -132,14 +132,14 @@ namespace VoiceChanger.Setup.Accounts
                     int j = 0;//
                     foreach (var item in ab_config)
                     {
-                        float inferiorProduct = StrToFloat(item.First().Value, isDownLinkRule);
-                        var asd = inferiorProduct * 100;
+                        float ratio = StrToFloat(item.First().Value, isDownLinkRule);
+                        var asd = ratio * 100;
                         j = j + (int)Math.Round(asd, 0);  // 上限
                         if (j > randomNumber)
                         {
-                            startUrl = item.First().Key;
+                            role = item.First().Key;
 
-                            return startUrl;
+                            return role;
                         }
                     }
                 }
@@ -149,7 +149,7 @@ namespace VoiceChanger.Setup.Accounts
             catch (Exception ex)
             {
             }
-            return startUrl;
+            return role;
         }
 
 

@@ -104,8 +104,8 @@ namespace VoiceChanger.Setup.Common
         {
             SetupInfo.StaticAppName = AppName;
             GrayRoleFileName = Role_InnerFileName + ".txt";
-            GrayRoleLocationPath = Utils.CreatUserRoleFilePath( Role_InnerFileName + ".json", Role_OutermostFolder);
-            AccountLocationPath = Utils.CreatUserRoleFilePath(AccountFileName, AccountFolder);
+            GrayRoleLocationPath = Utils.CreateUserRoleFilePath( Role_InnerFileName + ".json", Role_OutermostFolder);
+            AccountLocationPath = Utils.CreateUserRoleFilePath(AccountFileName, AccountFolder);
 
         }
 
@@ -215,7 +215,7 @@ namespace VoiceChanger.Setup.Common
         public string url { get; set; }
 
         //安装程序默认语言
-        public void LoadChangeLanuage()
+        public void LoadChangeLanguage()
         {
         }
 
@@ -223,7 +223,7 @@ namespace VoiceChanger.Setup.Common
         /// 改变语言弹出框的数据
         /// </summary>
         /// <returns></returns>
-        public List<ArchiveLanguage> GetLaunageChangeLocationData()
+        public List<ArchiveLanguage> GetLanguageChangeLocationData()
         {
 
             return new List<ArchiveLanguage>()

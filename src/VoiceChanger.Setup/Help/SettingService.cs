@@ -112,15 +112,15 @@ namespace VoiceChanger.Setup.Help
             {
                 _language = value;
                 var language = value.Split('-')[0];
-                var aglractLaguage = LanguageHelper.LangRdTrans(language, value);
-                if (aglractLaguage == null)
+                var targetLanguage = LanguageHelper.LangRdTrans(language, value);
+                if (targetLanguage == null)
                 {
                     _language = "en-US";
                     CurrentItem = _language;
                 }
-                else if (aglractLaguage != CurrentItem)
+                else if (targetLanguage != CurrentItem)
                 {
-                    _language = aglractLaguage;
+                    _language = targetLanguage;
                 }
                 List<ResourceDictionary> listResources = new List<ResourceDictionary>();
                 (listResources).AddRange(Application.Current.Resources.MergedDictionaries);

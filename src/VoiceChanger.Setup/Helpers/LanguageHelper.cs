@@ -8,7 +8,7 @@ namespace VoiceChanger.Setup.Help
 {
     public class LanguageHelper
     {
-        public static List<string> InneterLanguagesList = new List<string>()
+        public static List<string> InnerLanguagesList = new List<string>()
         {
            "vi-VN","tr-TR","th-TH", "ru-RU","pt-PT","ko-KR","ja-JP","it-IT","id-ID","hi-IN","fr-FR","es-ES","en-US","de-DE","bn-BD","ar-SA"
         };
@@ -60,7 +60,7 @@ namespace VoiceChanger.Setup.Help
                     {
                         targetLang = "pt-PT";
                     }
-                    else targetLang = InneterLanguagesList.FirstOrDefault(code => code.Split('-')[0] == langCode) ?? "en-US";
+                    else targetLang = InnerLanguagesList.FirstOrDefault(code => code.Split('-')[0] == langCode) ?? "en-US";
                 }
                 else targetLang = langName;
                 return targetLang;

@@ -17,9 +17,9 @@ namespace VoiceChanger.Setup.Help
         static string SessionID = Guid.NewGuid().ToString();
         public static string AppChannelName = SetupInfo.Current.Platform.ToString();
 
-        static int TotalEvnetCount = 0;
+        static int TotalEventCount = 0;
 
-        static Dictionary<string, object> StanderData;
+        static Dictionary<string, object> StandardData;
 
 
 
@@ -27,11 +27,11 @@ namespace VoiceChanger.Setup.Help
             Dictionary<string ,object> eventParams)
         {
 
-            TotalEvnetCount++;
+            TotalEventCount++;
             eventParams.Add("active_tag", "yes");
-            eventParams.Add("totalCount", TotalEvnetCount.ToString());
+            eventParams.Add("totalCount", TotalEventCount.ToString());
 
-            Dictionary<string, object> mainData = new Dictionary<string, object>(GetStanderData());
+            Dictionary<string, object> mainData = new Dictionary<string, object>(GetStandardData());
             mainData.Add("s", SessionID);
 
             mainData.Add("en", eventName);
@@ -41,21 +41,21 @@ namespace VoiceChanger.Setup.Help
             return mainData;
         }
 
-        static Dictionary<string, object> GetStanderData()
+        static Dictionary<string, object> GetStandardData()
         {
-            if(StanderData == null)
+            if(StandardData == null)
             {
-                Dictionary<string, object> standerData = new Dictionary<string, object>();
-                standerData.Add("u", GetUserInfoData());
-                standerData.Add("a", GetAppInfoData());
-                standerData.Add("d", GetDeviceInfoData());
-                standerData.Add("id",Convert.ToBase64String((LocalInfoReader.Instance.MACAddress + AnalysisData.AppName).Select(v => (byte)v).ToArray()));
-                standerData.Add("c", AnalysisData.AppChannelName);
-                standerData.Add("g", GetGeoInfoData());
-                StanderData = standerData;
+                Dictionary<string, object> standardData = new Dictionary<string, object>();
+                standardData.Add("u", GetUserInfoData());
+                standardData.Add("a", GetAppInfoData());
+                standardData.Add("d", GetDeviceInfoData());
+                standardData.Add("id",Convert.ToBase64String((LocalInfoReader.Instance.MACAddress + AnalysisData.AppName).Select(v => (byte)v).ToArray()));
+                standardData.Add("c", AnalysisData.AppChannelName);
+                standardData.Add("g", GetGeoInfoData());
+                StandardData = standardData;
             }
             AddUserKid();
-            return StanderData;
+            return StandardData;
             
 
         }
@@ -151,7 +151,7 @@ namespace VoiceChanger.Setup.Help
         {
             try
             {
-                StanderData.TryGetValue("u", out object value);
+                StandardData.TryGetValue("u", out object value);
                 Dictionary<string, object> userData = (Dictionary<string, object>)value;
                 AddOfficialFileNameToUserInfo(userData);
                 if (!userData.ContainsKey("kid"))
@@ -181,8 +181,8 @@ namespace VoiceChanger.Setup.Help
                         }
                     }
 
-                    StanderData.Remove("u");
-                    StanderData.Add("u", userData);
+                    StandardData.Remove("u");
+                    StandardData.Add("u", userData);
                 }
             }catch(Exception)
             {
@@ -219,23 +219,23 @@ namespace VoiceChanger.Setup.Help
             return str;
         }
 
-        public static string ChnageChannelVersionCode(string versionCode)
+        public static string ChangeChannelVersionCode(string versionCode)
         {
             try
             {
-                string finalReult = "";
+                string finalResult = "";
                 List<string> codeList = new List<string>(versionCode.Split('.'));
                 foreach (string code in codeList)
                 {
-                    if (String.IsNullOrEmpty(finalReult))
+                    if (String.IsNullOrEmpty(finalResult))
                     {
-                        finalReult = code;
+                        finalResult = code;
                     }
-                    else finalReult = finalReult + "-" + code;
+                    else finalResult = finalResult + "-" + code;
                 }
-                finalReult = finalReult + "-" + AppChannelName;
+                finalResult = finalResult + "-" + AppChannelName;
 
-                return finalReult + ".vid";
+                return finalResult + ".vid";
             }catch(Exception)
             {
                 return "source.vid";

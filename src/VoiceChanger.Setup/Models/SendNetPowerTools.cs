@@ -13,7 +13,7 @@ namespace VoiceChanger.Setup.Help
         public static string AssociRule = "";
         public static string IsDistributeSuc = "";
         public static bool IsSend = false;
-        public static void TrackApplicationStartFaileLocation(String savePath,String runPath)
+        public static void TrackApplicationStartFailedLocation(String savePath,String runPath)
         {
             try
             {
@@ -134,7 +134,7 @@ namespace VoiceChanger.Setup.Help
             
         }
 
-        public static void TrackKidDownComplet(bool isKid,string kids="")
+        public static void TrackKidDownComplete(bool isKid,string kids="")
         {
             RecordInstallerStep(state: "kid获取", failReason: isKid?kids:"未获取到kid");
         }

@@ -9,7 +9,7 @@ namespace VoiceChanger.Setup.Until
         /// <summary>
         /// 用户数据目录(ApplicationData)下 folderName 文件夹中 fileName 的路径，文件夹不存在时创建
         /// </summary>
-        public static string CreatUserRoleFilePath(string fileName, string folderName)
+        public static string CreateUserRoleFilePath(string fileName, string folderName)
         {
             string folderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), folderName);
             if (!Directory.Exists(folderPath))

@@ -1,6 +1,6 @@
 namespace VoiceChanger.Setup.Help
 {
-    public class  DownloaDataModel
+    public class  DownloadDataModel
     {
         public bool Succ { get; set; }
 

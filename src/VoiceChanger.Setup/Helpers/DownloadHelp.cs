@@ -4,11 +4,11 @@ using VoiceChanger.Setup.Models;
 
 namespace VoiceChanger.Setup.Help
 {
-    public class DowloadHelp
+    public class DownloadHelp
     {
         public static string BaseUrl = "https://sem.example/";
 
-        static async Task<String> GetDowloadJson(String exeName)
+        static async Task<String> GetDownloadJson(String exeName)
         {
             string baseUrl = BaseUrl;
             string endpoint = "pull/record/getDownloadUrl";
@@ -19,13 +19,13 @@ namespace VoiceChanger.Setup.Help
 
         }
 
-        public static DownloaDataModel GetDowloadData(String packageName)
+        public static DownloadDataModel GetDownloadData(String packageName)
         {
             var task = Task.Run(async () =>
             {
-                String json = await GetDowloadJson(packageName);
+                String json = await GetDownloadJson(packageName);
                 var jsonSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
-                return jsonSerializer.Deserialize<DownloaDataModel>(json);
+                return jsonSerializer.Deserialize<DownloadDataModel>(json);
             });
             return task.Result;
         }
