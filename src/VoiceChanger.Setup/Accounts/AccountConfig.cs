@@ -40,18 +40,14 @@ namespace VoiceChanger.Setup.Accounts
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 //工具类 接受响应报文
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                //响应正文长度
-                long totalBytes = response.ContentLength;//向httpHeader获取
                 //从响应把正文得到
                 Stream responseStream = response.GetResponseStream();
                 //创建本地文件地址 写入流
                 Stream fileStream = new FileStream(locationPath, FileMode.Create);
-                long totalCount = 0;
                 byte[] bytes = new byte[2048];
                 int currCount = responseStream.Read(bytes, 0, bytes.Length);
                 while (currCount > 0)
                 {
-                    totalCount = currCount + totalCount;
                     fileStream.Write(bytes, 0, currCount);
                     currCount = responseStream.Read(bytes, 0, bytes.Length);
                 }
@@ -60,7 +56,7 @@ namespace VoiceChanger.Setup.Accounts
                 //调用accountConfig读取文件的方法
                 downLoadOver();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -84,10 +80,7 @@ namespace VoiceChanger.Setup.Accounts
                     SetupInfo.Current.config_dic = dict;
 
                     Models.PostClient.SetTokenOrSign();
-                    if (this.SureDelegate != null)
-                    {
-                        SureDelegate?.Invoke();
-                    }
+                    SureDelegate?.Invoke();
                 }
                 else
                 {
@@ -95,7 +88,7 @@ namespace VoiceChanger.Setup.Accounts
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 //读取文件失败   
 
@@ -163,18 +156,14 @@ namespace VoiceChanger.Setup.Accounts
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(SetupInfo.Current.GrayUrl);
                     //工具类 接受响应报文
                     HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                    //响应正文长度
-                    long totalBytes = response.ContentLength;//向httpHeader获取
                     //从响应把正文得到
                     Stream responseStream = response.GetResponseStream();
                     //创建本地文件地址
                     Stream fileStream = new FileStream(SetupInfo.Current.GrayRoleLocationPath, FileMode.Create);
-                    long totalCount = 0;
                     byte[] bytes = new byte[2048];
                     int currCount = responseStream.Read(bytes, 0, bytes.Length);
                     while (currCount > 0)
                     {
-                        totalCount = currCount + totalCount;
                         fileStream.Write(bytes, 0, currCount);
                         currCount = responseStream.Read(bytes, 0, bytes.Length);
                     }
@@ -197,7 +186,7 @@ namespace VoiceChanger.Setup.Accounts
 
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 //读取灰度规则失败
 
@@ -218,18 +207,14 @@ namespace VoiceChanger.Setup.Accounts
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(SetupInfo.Current.url);
                 //工具类 接受响应报文
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                //响应正文长度
-                long totalBytes = response.ContentLength;//向httpHeader获取
                 //从响应把正文得到
                 Stream responseStream = response.GetResponseStream();
                 //创建本地文件地址
                 Stream fileStream = new FileStream(SetupInfo.Current.AccountLocationPath, FileMode.Create);
-                long totalCount = 0;
                 byte[] bytes = new byte[2048];
                 int currCount = responseStream.Read(bytes, 0, bytes.Length);
                 while (currCount > 0)
                 {
-                    totalCount = currCount + totalCount;
                     fileStream.Write(bytes, 0, currCount);
                     currCount = responseStream.Read(bytes, 0, bytes.Length);
                 }
@@ -250,7 +235,7 @@ namespace VoiceChanger.Setup.Accounts
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }

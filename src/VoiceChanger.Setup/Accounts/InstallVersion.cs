@@ -17,22 +17,6 @@ namespace VoiceChanger.Setup.Accounts
         {
             try
             {
-                string startUrl = "";
-                foreach (string item in versionDic.Keys)
-                {
-                    if (!item.Contains("url"))
-                    {
-                        if (startUrl.Length == 0)
-                        {
-                            startUrl = versionDic[item];
-                        }
-                        else
-                        {
-                            startUrl = startUrl +"-"+ versionDic[item];
-                        }
-                    }
-                }
-
                 if(!string.IsNullOrEmpty(ruleStr)&& ruleStr.Length < 2)
                 {
                     SetupInfo.Current.ConfigCurrentVersion = versionDic[ruleStr];
@@ -41,7 +25,7 @@ namespace VoiceChanger.Setup.Accounts
                 SetupInfo.Current.DownLoadURL = SetupInfo.Current.Package_Start_Link + versionDic[ruleStr + "-name"];
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -72,7 +56,6 @@ namespace VoiceChanger.Setup.Accounts
                         }
                         else
                         {
-                            object age_dic = config["ab_config"];//"A_100%",
                             System.Collections.ArrayList ab_config = (System.Collections.ArrayList)config["ab_config"];
                             List<Dictionary<string, string>> ab_configList = new List<Dictionary<string, string>>();
 
@@ -103,7 +86,7 @@ namespace VoiceChanger.Setup.Accounts
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -122,8 +105,7 @@ namespace VoiceChanger.Setup.Accounts
                     {
                         float ratio = StrToFloat(item.First().Value, isDownLinkRule);
                         //需要乘以比例 -> A_100% -> 100->4位小数的点
-                        var asd = ratio * 100;
-                        i = i + (int)Math.Round(asd , 0);
+                        i = i + (int)Math.Round(ratio * 100, 0);
                     }
 
                     int randomNumber = random.Next(0, i);
@@ -133,20 +115,17 @@ namespace VoiceChanger.Setup.Accounts
                     foreach (var item in ab_config)
                     {
                         float ratio = StrToFloat(item.First().Value, isDownLinkRule);
-                        var asd = ratio * 100;
-                        j = j + (int)Math.Round(asd, 0);  // 上限
+                        j = j + (int)Math.Round(ratio * 100, 0);  // 上限
                         if (j > randomNumber)
                         {
-                            role = item.First().Key;
-
-                            return role;
+                            return item.First().Key;
                         }
                     }
                 }
 
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             return role;

@@ -69,7 +69,6 @@ namespace VoiceChanger.Setup.Common
         public string config_token = "";
         public string config_domain = "";
 
-        private string osVersion = "";
         public string BD_Url = "";
         public Dictionary<string, object> SemDic = new Dictionary<string, object>();
 

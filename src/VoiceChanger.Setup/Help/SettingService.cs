@@ -123,7 +123,7 @@ namespace VoiceChanger.Setup.Help
                     _language = targetLanguage;
                 }
                 List<ResourceDictionary> listResources = new List<ResourceDictionary>();
-                (listResources).AddRange(Application.Current.Resources.MergedDictionaries);
+                listResources.AddRange(Application.Current.Resources.MergedDictionaries);
                 var requestedCulture = $"pack://application:,,,/VoiceChanger.Setup;component/Lang/{_language}.xaml";
                 var existedDictionary = listResources.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
                 if (existedDictionary == null)
