@@ -27,7 +27,7 @@ namespace VoiceChanger.Setup.Tests
         }
 
         [Fact]
-        public void CompletDownConfigFile_IsFalseWhenTokenTxtIsMissing()
+        public void CompleteDownConfigFile_IsFalseWhenTokenTxtIsMissing()
         {
             using (var server = StandInFolder.Serve(new Dictionary<string, string>()))
             {

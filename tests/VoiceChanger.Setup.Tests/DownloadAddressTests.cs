@@ -9,7 +9,7 @@ namespace VoiceChanger.Setup.Tests
     public class DownloadAddressTests
     {
         [Fact]
-        public void GetDowloadData_AnswersTheAddressOfAKnownName()
+        public void GetDownloadData_AnswersTheAddressOfAKnownName()
         {
             var downloadUrls = new Dictionary<string, string> { ["VoxMagic-Official"] = "https://package.example/VoxMagic-b.exe" };
             using (var server = StandInFolder.Serve(new Dictionary<string, string>(), downloadUrls))

@@ -38,7 +38,7 @@ namespace VoiceChanger.Setup.Tests
         }
 
         [Fact]
-        public void ConfigeRoluTraffic_NeverChoosesZeroWeightAndDefaultsToA()
+        public void ConfigRoleTraffic_NeverChoosesZeroWeightAndDefaultsToA()
         {
             var roles = new List<Dictionary<string, string>>
             {
